@@ -259,7 +259,7 @@ namespace LoadHalo2MapC
                 H2DependancyCount = 1;
                 H2LoneIDCount = 1;
                 H2ReflexiveCount = 1;
-                BinaryReader br = new BinaryReader(new FileStream(MapLocation, FileMode.Open, FileAccess.Read, FileShare.Read));
+                BinaryReader br = new BinaryReader(new FileStream(MapLocation, FileMode.Open, FileAccess.Read, FileShare.Read), System.Text.Encoding.ASCII);
                 br.BaseStream.Position = metaoffset;
                 // The window moves 4 bytes per step but reads 8, a class followed by an id. So
                 // every aligned position is tried as the start of a reference, and windows
