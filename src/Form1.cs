@@ -43,18 +43,10 @@ namespace LoadHalo2MapC
 
         private void TreeView1_AfterSelect(object sender, TreeViewEventArgs e)
         {
-            if (!Halo2Map.MapLoaded) return;
+            if (!Halo2Map.MapLoaded || e.Node.Level > 1) return;
+            ListBox1.Items.Clear();
             // Level 0 is the map node and lists every tag; level 1 is a class node such as [bitm].
-            if (e.Node.Level == 0)
-            {
-                ListBox1.Items.Clear();
-                Halo2Map.LoadIntoListBox(ListBox1, ProgressBar1, "");
-            }
-            else if (e.Node.Level == 1)
-            {
-                ListBox1.Items.Clear();
-                Halo2Map.LoadIntoListBox(ListBox1, ProgressBar1, e.Node.Text.Substring(1, e.Node.Text.Length - 2));
-            }
+            Halo2Map.LoadIntoListBox(ListBox1, ProgressBar1, e.Node.Level == 0 ? "" : e.Node.Text.Substring(1, e.Node.Text.Length - 2));
         }
 
         private void ListBox1_SelectedIndexChanged(object sender, EventArgs e)
