@@ -263,8 +263,8 @@ namespace LoadHalo2MapC
                 br.BaseStream.Position = metaoffset;
                 // The window moves 4 bytes per step but reads 8, a class followed by an id. So
                 // every aligned position is tried as the start of a reference, and windows
-                // overlap.
-                for (int MetaOffset = 0; MetaOffset <= metasize - 4; MetaOffset = MetaOffset + 4)
+                // overlap. The last window ends at the end of the tag's data.
+                for (int MetaOffset = 0; MetaOffset <= metasize - 8; MetaOffset = MetaOffset + 4)
                 {
                     br.BaseStream.Position = metaoffset + MetaOffset;
                     string TagClass = new string(br.ReadChars(4));

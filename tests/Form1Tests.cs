@@ -36,7 +36,7 @@ namespace LoadHalo2MapC.Tests
         {
             using (Form1 form = OpenForm(TestMap.Write()))
             {
-                Assert.Throws<InvalidDataException>(() => form.OpenMap(TestMap.Write(1000)));
+                Assert.Throws<InvalidDataException>(() => form.OpenMap(TestMap.Write(100000)));
                 Assert.Equal("Map(test)", form.TreeView1.Nodes[0].Text);
                 form.TreeView1.SelectedNode = form.TreeView1.Nodes[0];
                 Assert.Equal(4, form.ListBox1.Items.Count);
@@ -72,6 +72,9 @@ namespace LoadHalo2MapC.Tests
                 Assert.Equal(new[] { "Location: 0x3A4 Count: 3 Translation: 0x3B0" }, ListViewTexts(form));
                 form.ListView1.Items[0].Selected = true;
                 Assert.Equal("Offset: 0x3A4", form.Label1.Text);
+                // The last tag's data ends the file; its scan stays inside it.
+                form.ListBox1.SelectedItem = "sound\\c";
+                Assert.Empty(ListViewTexts(form));
             }
         }
 

@@ -14,11 +14,12 @@ namespace LoadHalo2MapC.Tests
         /// Writes a map named "test" with four tags laid out as LoadH2Map reads them: bitm
         /// bitmaps\a, bitm bitmaps\b, snd! sound\c and scnr scenarios\d. The scnr tag's data, at
         /// 0x390, holds a reference to bitmaps\a, a null snd! reference, the lone id of bitmaps\b
-        /// and a reflexive of 3 pointing at 0x3B0. String id 4 names "sword".
+        /// and a reflexive of 3 pointing at 0x3B0. The snd! tag's data ends the file.
+        /// String id 4 names "sword".
         /// </summary>
         public static string Write(int objectCount = 4)
         {
-            MemoryStream ms = new MemoryStream(new byte[0x420]);
+            MemoryStream ms = new MemoryStream(new byte[0x10420]);
             BinaryWriter bw = new BinaryWriter(ms);
             const int magic = 0x1000;
             At(bw, 0x10, 0x300, 0x60, 0x100);
@@ -29,7 +30,7 @@ namespace LoadHalo2MapC.Tests
             At(bw, 0x300, magic, 0, magic, 0, 0, 0, objectCount);
             Tag(bw, 0x320, "mtib", BitmapA, 0x360 + magic, 0x10);
             Tag(bw, 0x330, "mtib", BitmapB, 0x370 + magic, 0x10);
-            Tag(bw, 0x340, "!dns", unchecked((int)0xE1760003), 0x380 + magic, 0x10);
+            Tag(bw, 0x340, "!dns", unchecked((int)0xE1760003), 0x10410 + magic, 0x10);
             Tag(bw, 0x350, "rncs", unchecked((int)0xE1770004), 0x390 + magic, 0x30);
             Ascii(bw, 0x390, "mtib");
             At(bw, 0x394, BitmapA);
