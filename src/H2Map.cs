@@ -198,7 +198,7 @@ namespace LoadHalo2MapC
 
             public string FindStringIdName(int id)
             {
-                BinaryReader br = new BinaryReader(new FileStream(MapLocation, FileMode.Open, FileAccess.Read, FileShare.Read));
+                BinaryReader br = new BinaryReader(new FileStream(MapLocation, FileMode.Open, FileAccess.Read, FileShare.Read), System.Text.Encoding.ASCII);
                 string StrIDString = "nulled";
                 // The id is added directly as a byte offset into the index. Each index entry gives
                 // a 16-bit table offset followed by a 16-bit value.
@@ -208,23 +208,18 @@ namespace LoadHalo2MapC
                 System.Diagnostics.Debug.WriteLine(stringidtableoffsetoffset);
                 if (sID > 0)
                 {
-                    // A positive second value adds 65535 bytes per step, plus 2. For example, an
-                    // offset of 10 with a value of 2 reads at table + 10 + 131070 + 2.
-                    br.BaseStream.Position = stringidtableoffset + stringidtableoffsetoffset + (65535 * sID) + 2;
-                    System.Text.ASCIIEncoding asciiEnc = new System.Text.ASCIIEncoding();
-                    byte[] B = new byte[24];
-                    // A fixed 24 bytes is decoded, so the text can carry trailing NULs or
-                    // characters that follow the string.
-                    B = br.ReadBytes(24);
-                    StrIDString = asciiEnc.GetString(B);
+                    // The second value is the high half of the table offset. For example, an
+                    // offset of 10 with a value of 2 reads at table + 10 + 131072.
+                    br.BaseStream.Position = stringidtableoffset + stringidtableoffsetoffset + (65536 * sID);
+                    // The name runs up to its NUL, or to the end of the file.
+                    StrIDString = "";
+                    while (br.PeekChar() > 0) StrIDString += br.ReadChar();
                 }
                 else if (sID < 1)
                 {
                     br.BaseStream.Position = stringidtableoffset + stringidtableoffsetoffset;
-                    System.Text.ASCIIEncoding asciiEnc = new System.Text.ASCIIEncoding();
-                    byte[] B = new byte[24];
-                    B = br.ReadBytes(24);
-                    StrIDString = asciiEnc.GetString(B);
+                    StrIDString = "";
+                    while (br.PeekChar() > 0) StrIDString += br.ReadChar();
                 }
                 br.Close();
                 return StrIDString;

@@ -89,7 +89,10 @@ namespace LoadHalo2MapC.Tests
                 Assert.Equal("", form.Label2.Text);
                 form.OpenMap(TestMap.Write());
                 form.Button2.PerformClick();
-                Assert.StartsWith("sword\0", form.Label2.Text);
+                Assert.Equal("sword", form.Label2.Text);
+                form.TextBox1.Text = "8";
+                form.Button2.PerformClick();
+                Assert.Equal("shield", form.Label2.Text);
                 form.TextBox1.Text = "";
                 form.Button2.PerformClick();
                 Assert.Equal("Not a whole number.", form.Label2.Text);

@@ -14,8 +14,8 @@ namespace LoadHalo2MapC.Tests
         /// Writes a map named "test" with four tags laid out as LoadH2Map reads them: bitm
         /// bitmaps\a, bitm bitmaps\b, snd! sound\c and scnr scenarios\d. The scnr tag's data, at
         /// 0x390, holds a reference to bitmaps\a, a null snd! reference, the lone id of bitmaps\b
-        /// and a reflexive of 3 pointing at 0x3B0. The snd! tag's data ends the file.
-        /// String id 4 names "sword".
+        /// and a reflexive of 3 pointing at 0x3B0. The snd! tag's data ends the file. String id 4
+        /// names "sword" and string id 8, whose entry's high half is 1, names "shield".
         /// </summary>
         public static string Write(int objectCount = 4)
         {
@@ -37,8 +37,9 @@ namespace LoadHalo2MapC.Tests
             Ascii(bw, 0x398, "!dns");
             At(bw, 0x39C, -1, BitmapB, 3, 0x3B0 + magic);
             Ascii(bw, 0x3C0, "bitmaps\\a\0bitmaps\\b\0sound\\c\0scenarios\\d\0");
-            At(bw, 0x3F0, 0, 7);
+            At(bw, 0x3F0, 0, 7, 0x10000);
             Ascii(bw, 0x400, "weapon\0sword\0");
+            Ascii(bw, 0x10400, "shield\0");
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".map");
             File.WriteAllBytes(path, ms.ToArray());
             return path;
