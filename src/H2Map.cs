@@ -67,12 +67,12 @@ namespace LoadHalo2MapC
                 // difference between the stored table pointer and the primary magic. For example,
                 // an index at 0x800, a pointer of 0x5020 and a magic of 0x5000 put the table at
                 // 0x840.
-                long x = indexOffset + 32 + (objectIndexOffset - primaryMagicConstantMagic);
+                long tableOffset = indexOffset + 32 + (objectIndexOffset - primaryMagicConstantMagic);
                 // Each table entry is 16 bytes: class, id, meta offset and meta size. This is the
                 // largest count that could still fit before the end of the file.
-                long tableEntries = (BRH2Map.BaseStream.Length - x) / 16;
+                long tableEntries = (BRH2Map.BaseStream.Length - tableOffset) / 16;
                 // The reader is closed before throwing so a rejected map leaves no open handle.
-                if (x < 0 || x > BRH2Map.BaseStream.Length || objectCount < 0 || objectCount > tableEntries)
+                if (tableOffset < 0 || tableOffset > BRH2Map.BaseStream.Length || objectCount < 0 || objectCount > tableEntries)
                 {
                     BRH2Map.Close();
                     throw new InvalidDataException("The tag index in the map file is out of range.");
@@ -80,7 +80,7 @@ namespace LoadHalo2MapC
                 // Tags are stored from index 1. Slot 0 stays default, with id 0 and a null class
                 // and path, so 0 can act as "not found" elsewhere.
                 H2Tag = new H2Tag[objectCount + 1];
-                BRH2Map.BaseStream.Position = x;
+                BRH2Map.BaseStream.Position = tableOffset;
                 for (int i = 1; i <= objectCount; ++i)
                 {
                     // The class code is stored as four characters in reverse order, so it is
