@@ -25,7 +25,7 @@ namespace LoadHalo2MapC
             public long stringidindexoffset;
             public long stringidtableoffset;
 
-            public long primaryMagicConstantMagic;
+            public long primaryMagic;
             public long objectIndexOffset;
             public long objectCount;
 
@@ -56,7 +56,7 @@ namespace LoadHalo2MapC
                 char nameChar;
                 while ((nameChar = BRH2Map.ReadChar()) != '\0') mapName += nameChar;
                 BRH2Map.BaseStream.Position = indexOffset;
-                primaryMagicConstantMagic = BRH2Map.ReadInt32();
+                primaryMagic = BRH2Map.ReadInt32();
                 // Skips 4 bytes between the primary magic and the table pointer.
                 BRH2Map.BaseStream.Position += 4;
                 objectIndexOffset = BRH2Map.ReadInt32();
@@ -67,7 +67,7 @@ namespace LoadHalo2MapC
                 // difference between the stored table pointer and the primary magic. For example,
                 // an index at 0x800, a pointer of 0x5020 and a magic of 0x5000 put the table at
                 // 0x840.
-                long tableOffset = indexOffset + 32 + (objectIndexOffset - primaryMagicConstantMagic);
+                long tableOffset = indexOffset + 32 + (objectIndexOffset - primaryMagic);
                 // Each table entry is 16 bytes: class, id, meta offset and meta size. This is the
                 // largest count that could still fit before the end of the file.
                 long tableEntries = (BRH2Map.BaseStream.Length - tableOffset) / 16;
@@ -96,7 +96,7 @@ namespace LoadHalo2MapC
                 // of 0x1000. That value is then subtracted from every stored offset to get a file
                 // position.
                 mapMagic = H2Tag[1].MetaOffset - (indexOffset + indexSize);
-                mapSecondaryMagic = primaryMagicConstantMagic - indexOffset - 32;
+                mapSecondaryMagic = primaryMagic - indexOffset - 32;
                 // From here on, MetaOffset holds an absolute file position rather than the stored
                 // value.
                 for (int i = 1; i <= objectCount; ++i)
