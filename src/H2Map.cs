@@ -204,18 +204,18 @@ namespace LoadHalo2MapC
                 // a 16-bit table offset followed by a 16-bit value.
                 br.BaseStream.Position = stringidindexoffset + id;
                 uint stringidtableoffsetoffset = br.ReadUInt16();
-                int sID = br.ReadInt16();
+                int tableOffsetHigh = br.ReadInt16();
                 System.Diagnostics.Debug.WriteLine(stringidtableoffsetoffset);
-                if (sID > 0)
+                if (tableOffsetHigh > 0)
                 {
                     // The second value is the high half of the table offset. For example, an
                     // offset of 10 with a value of 2 reads at table + 10 + 131072.
-                    br.BaseStream.Position = stringidtableoffset + stringidtableoffsetoffset + (65536 * sID);
+                    br.BaseStream.Position = stringidtableoffset + stringidtableoffsetoffset + (65536 * tableOffsetHigh);
                     // The name runs up to its NUL, or to the end of the file.
                     StrIDString = "";
                     while (br.PeekChar() > 0) StrIDString += br.ReadChar();
                 }
-                else if (sID < 1)
+                else if (tableOffsetHigh < 1)
                 {
                     br.BaseStream.Position = stringidtableoffset + stringidtableoffsetoffset;
                     StrIDString = "";
