@@ -259,9 +259,9 @@ namespace LoadHalo2MapC
                 // The window moves 4 bytes per step but reads 8, a class followed by an id. So
                 // every aligned position is tried as the start of a reference, and windows
                 // overlap. The last window ends at the end of the tag's data.
-                for (int MetaOffset = 0; MetaOffset <= metasize - 8; MetaOffset = MetaOffset + 4)
+                for (int RelativeOffset = 0; RelativeOffset <= metasize - 8; RelativeOffset = RelativeOffset + 4)
                 {
-                    br.BaseStream.Position = metaoffset + MetaOffset;
+                    br.BaseStream.Position = metaoffset + RelativeOffset;
                     string TagClass = new string(br.ReadChars(4));
                     TagClass = strReverse(TagClass);
                     int ID = br.ReadInt32();
@@ -311,9 +311,9 @@ namespace LoadHalo2MapC
                     }
                 }
                 br.BaseStream.Position = metaoffset;
-                for (int MetaOffset = 0; MetaOffset <= metasize - 4; MetaOffset = MetaOffset + 4)
+                for (int RelativeOffset = 0; RelativeOffset <= metasize - 4; RelativeOffset = RelativeOffset + 4)
                 {
-                    br.BaseStream.Position = metaoffset + MetaOffset;
+                    br.BaseStream.Position = metaoffset + RelativeOffset;
                     // A value that points back inside this tag's own data after removing the magic
                     // is treated as a block pointer. The range check includes the end position.
                     long PossibleReflexive = br.ReadInt32() - mapMagic;
@@ -321,11 +321,11 @@ namespace LoadHalo2MapC
                     {
                         // The element count is stored in the 4 bytes just before the pointer, so
                         // the location recorded is the start of that count.
-                        br.BaseStream.Position = metaoffset + MetaOffset - 4;
+                        br.BaseStream.Position = metaoffset + RelativeOffset - 4;
                         int ChunkCount = br.ReadInt32();
                         if (H2ReflexiveCount >= H2Reflexive.Length)
                             Array.Resize(ref H2Reflexive, H2Reflexive.Length * 2);
-                        H2Reflexive[H2ReflexiveCount].Location = metaoffset + MetaOffset - 4;
+                        H2Reflexive[H2ReflexiveCount].Location = metaoffset + RelativeOffset - 4;
                         H2Reflexive[H2ReflexiveCount].ChunkCount = ChunkCount;
                         H2Reflexive[H2ReflexiveCount].Translation = PossibleReflexive;
                         H2ReflexiveCount++;
