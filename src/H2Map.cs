@@ -113,12 +113,12 @@ namespace LoadHalo2MapC
                 BRH2Map.Close();
                 MapLoaded = true;
             }
-            public string strReverse(string strReverse)
+            public string strReverse(string strOriginal)
             {
                 string strReversed = "";
-                for (int x = 1; x <= strReverse.Length; x++)
+                for (int x = 1; x <= strOriginal.Length; x++)
                 {
-                    strReversed += (strReverse.Substring(strReverse.Length - x, 1));
+                    strReversed += (strOriginal.Substring(strOriginal.Length - x, 1));
                 }
                 return strReversed;
             }
