@@ -211,16 +211,14 @@ namespace LoadHalo2MapC
                     // The second value is the high half of the table offset. For example, an
                     // offset of 10 with a value of 2 reads at table + 10 + 131072.
                     br.BaseStream.Position = stringidtableoffset + stringidtableoffsetoffset + (65536 * tableOffsetHigh);
-                    // The name runs up to its NUL, or to the end of the file.
-                    StrIDString = "";
-                    while (br.PeekChar() > 0) StrIDString += br.ReadChar();
                 }
                 else if (tableOffsetHigh < 1)
                 {
                     br.BaseStream.Position = stringidtableoffset + stringidtableoffsetoffset;
-                    StrIDString = "";
-                    while (br.PeekChar() > 0) StrIDString += br.ReadChar();
                 }
+                // The name runs up to its NUL, or to the end of the file.
+                StrIDString = "";
+                while (br.PeekChar() > 0) StrIDString += br.ReadChar();
                 br.Close();
                 return StrIDString;
             }
